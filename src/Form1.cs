@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -18,7 +19,7 @@ namespace DaldaDor
         private Point startPoint;
         private static readonly HttpClient _httpClient = new HttpClient();
 
-        private string linkUrl = "https://links.example/links.txt";
+        private string linkUrl = ConfigurationManager.AppSettings["linkUrl"];
         public Form1()
         {
             var splash = new Form2();

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Reflection;
 using System.IO;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -61,7 +60,6 @@ namespace DaldaDor.Tests
                 Ui.Raise(form, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 30, 25, 0));
                 Ui.Raise(form, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 60, 60, 0));
                 Assert.Equal(new Point(start.X + 20, start.Y + 15), form.Location);
-                await Task.CompletedTask;
             });
         }
     }
