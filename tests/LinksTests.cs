@@ -102,7 +102,7 @@ namespace DaldaDor.Tests
         }
 
         [Fact]
-        public void Logos_and_banner_fetch_the_links_file_again_and_open_only_web_links()
+        public void Logos_and_banner_fetch_the_links_file_again()
         {
             lines = Links(Address + "sponsor.png");
             var messages = Ui.Run(async (form, seen) =>
@@ -112,7 +112,7 @@ namespace DaldaDor.Tests
                 foreach (var logo in new[] { "discordlogo", "youtubelogo", "sitelogo", "sponsorPictureBox" })
                     Ui.Raise(Ui.Get<PictureBox>(form, logo), "OnClick", EventArgs.Empty);
                 await Ui.Until(() => linkRequests == 5);
-                await Task.Delay(200);
+                await Task.Delay(200); // lines that are not http or https: nothing is handed to the browser
             });
             Assert.Empty(messages);
         }
