@@ -114,7 +114,15 @@ namespace DaldaDor
         static bool boyut = true;
         private bool oyunKontrol(string fileName, string exe, int dosyaBoyutu)
         {
-            var FileArray = Directory.GetFiles(fileName, exe, SearchOption.AllDirectories);
+            string[] FileArray;
+            try
+            {
+                FileArray = Directory.GetFiles(fileName, exe, SearchOption.AllDirectories);
+            }
+            catch (Exception)
+            {
+                FileArray = new string[0];
+            }
             var oyunPath = FileArray.FirstOrDefault();
             if(string.IsNullOrEmpty(oyunPath))
             {

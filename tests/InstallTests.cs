@@ -33,15 +33,15 @@ namespace DaldaDor.Tests
             File.WriteAllBytes(Path.Combine(game, "alt", "Cities2.exe"), new byte[bytes]);
         }
 
-        // Clicks the button on a loaded window with the game folder in the box, waits for the messages that it
+        // Clicks the button on a loaded window with the game folder (or the given folder) in the box, waits for the messages that it
         // says (after an install: "kuruldu" and a links error for each of lines 5, 6 and 7) and returns them.
-        private List<string> Click(string button, int said, Action after = null)
+        private List<string> Click(string button, int said, Action after = null, string folder = null)
         {
             int before = 0;
             var messages = Ui.Run(async (form, seen) =>
             {
                 await Ui.Loaded(form);
-                Ui.Get<TextBox>(form, "dosyakonumu").Text = game;
+                Ui.Get<TextBox>(form, "dosyakonumu").Text = folder ?? game;
                 before = seen.Count;
                 Ui.Get<Button>(form, button).PerformClick();
                 await Ui.Until(() => seen.Count - before >= said);
@@ -83,6 +83,7 @@ namespace DaldaDor.Tests
 
             File.Delete(Path.Combine(game, "alt", "Cities2.exe"));
             Assert.Equal("2: Oyun bulunamadı!", Click("gamepassButton", 1).Single());
+            Assert.Equal("2: Oyun bulunamadı!", Click("steamButton", 1, folder: Path.Combine(game, "yok")).Single());
 
             Assert.False(Directory.Exists(Path.Combine(Profile, "AppData")));
             Assert.Empty(Directory.GetFiles(game, "*", SearchOption.AllDirectories));
