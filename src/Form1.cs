@@ -112,12 +112,12 @@ namespace DaldaDor
         }
 
         static bool boyut = true;
-        private bool oyunKontrol(string fileName, string exe, int dosyaBoyutu)
+        private bool oyunKontrol(string oyunKlasörü, string exe, int dosyaBoyutu)
         {
             string[] FileArray;
             try
             {
-                FileArray = Directory.GetFiles(fileName, exe, SearchOption.AllDirectories);
+                FileArray = Directory.GetFiles(oyunKlasörü, exe, SearchOption.AllDirectories);
             }
             catch (Exception)
             {
